@@ -145,7 +145,8 @@ namespace UnityEngine.UI
 
         [SerializeField] bool m_Interactable = true;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        bool isPointerInside, isPointerDown, hasSelection;
+        // Runtime state, not copied by Instantiate (as Unity does not serialize it).
+        [NonSerialized] bool isPointerInside, isPointerDown, hasSelection;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
@@ -156,7 +157,7 @@ namespace UnityEngine.UI
             for (var t = transform; t != null; t = t.parent)
             {
                 var g = t.GetComponent<CanvasGroup>();
-                if (g != null && !g.interactable) return false;
+                if (g != null && g.enabled && !g.interactable) return false;
             }
             return true;
         }
@@ -264,7 +265,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = string.Empty;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        bool m_Focused;
+        [NonSerialized] bool m_Focused;
 
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; if (value != null) value.text = text; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } set { m_OnValueChanged = value; } }
