@@ -259,6 +259,7 @@ public class ChapterSisyphusManager : ChapterBaseManager {
 	private void ReachedTop() {
 		// Counts summits. The count gates input and chapter 4's auto-forward.
 		reachedTopCount++;
+		SaveProcessForSisyphus();
 		if (chapterIndex == 4) {
 			MiscUtil.SendFSMEvent(chapter4Step, "REACHED_TOP");
 		}

@@ -16,16 +16,6 @@ public class Player2_2Drag : MonoBehaviour, IEventSystemHandler, IBeginDragHandl
 
     bool succeeded;
 
-    void Awake()
-    {
-        if (chapterManager == null)
-        {
-            GameObject go = GameObject.FindGameObjectWithTag("ChapterManager");
-            if (go != null)
-                chapterManager = go.GetComponent<Chapter2_2Manager>();
-        }
-    }
-
     public void OnBeginDrag(PointerEventData data)
     {
         succeeded = false;
@@ -40,6 +30,9 @@ public class Player2_2Drag : MonoBehaviour, IEventSystemHandler, IBeginDragHandl
         if (drag.x >= SUCCEED_DISTANCE)
         {
             succeeded = true;
+            // Unset, it is the scene's manager (tagged "ChapterManager").
+            if (chapterManager == null)
+                chapterManager = GameObject.FindGameObjectWithTag("ChapterManager").GetComponent<Chapter2_2Manager>();
             chapterManager.DragSucceeded();
         }
     }

@@ -286,8 +286,9 @@ public class Step : MonoBehaviour
                 });
             }
 
-            SubtitleReadFinished(currentSubtitleIndex);
+            // Set before the handler, so a next line it starts keeps reading from counting as over.
             subtitleReadOver = true;
+            SubtitleReadFinished(currentSubtitleIndex);
             CheckIfNeedInnerFinish();
         }
 	}
