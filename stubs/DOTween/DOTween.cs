@@ -261,7 +261,8 @@ namespace DG.Tweening
                     }
                     Tween t = it.tween;
                     float local = stop - it.start;
-                    if (local >= t.duration) local = t.duration;
+                    // At the sequence's end every tween is at its end (start + duration may round below it).
+                    if (local >= t.duration || stop >= duration) local = t.duration;
                     t.GotoTime(local);
                     if (!t.active || local >= t.duration) it.done = true;
                 }
