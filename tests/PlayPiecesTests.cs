@@ -305,8 +305,9 @@ public class PlayPiecesTests : GameTest, IDisposable
         Host.SetButton("Fire1", true);
         Run(2.4f);
         Assert.Equal("", GetActiveScene().name);
+        var black = m.black.GetComponent<Image>();
         Run(0.2f);
-        Assert.Equal((new Color(0, 0, 0, 1), "Home"), (m.black.GetComponent<Image>().color, GetActiveScene().name));
+        Assert.Equal((new Color(0, 0, 0, 1), "Home"), (black.color, GetActiveScene().name));
     }
 
     static BreakoutScript BuildBreakout()
