@@ -18,19 +18,8 @@ public class ChapterThreeFourTests : GameTest
     static GameObject B(GameObject p, params Type[] c) => B(p, 0, 0, c);
     static C N<C>(GameObject p) where C : Component => B(p, typeof(C)).GetComponent<C>();
     static GameObject Size(GameObject go, float w, float h) { go.GetComponent<RectTransform>().sizeDelta = new Vector2(w, h); return go; }
-    static GameObject Prefab(GameObject root, params Type[] c)
-    {
-        var holder = UI("Prefabs", root);
-        holder.SetActive(false);
-        return B(holder, c);
-    }
-    static GameObject Wire(GameObject go, Action a)
-    {
-        var c = go.AddComponent<Click>();
-        c.clickEvent = new Click.ClickAction();
-        c.clickEvent.AddListener(_ => a());
-        return go;
-    }
+    static GameObject Prefab(GameObject root, params Type[] c) => B(Holder(root), c);
+    static GameObject Wire(GameObject go, Action a) { OnClick(go, _ => a()); return go; }
     static string Txt(GameObject go) => go.GetComponentInChildren<Text>(true).text;
     static Step S(GameObject root, int lines = 0, float s = 1)
     {

@@ -11,7 +11,6 @@ public class ChapterTwoTests : GameTest
     static Vector3 P(GameObject g) { return g.transform.localPosition; }
     static int Count(Component c, string e) { return Events(c).Count(x => x == e); }
     static void DragX(Component c, params float[] dxs) { Drag(c.gameObject, Vector2.zero, dxs.Select(dx => new Vector2(dx, 0)).ToArray()); }
-    static GameObject Holder(GameObject root) { var h = UI("Prefabs", root); h.SetActive(false); return h; }
     static AudioSource Efx() { return AudioManager.instance.efxSource.source; }
 
     static Chapter2_2Manager Metro(GameObject root)

@@ -51,6 +51,22 @@ public abstract class GameTest
         return Make(name, parent, typeof(RectTransform)).AddComponent<T>();
     }
 
+    /// <summary>An inactive holder for prefabs: what is built under it stays out of the running scene.</summary>
+    protected static GameObject Holder(GameObject root)
+    {
+        var h = UI("Prefabs", root);
+        h.SetActive(false);
+        return h;
+    }
+
+    /// <summary>A Click on the object, its UnityEvent wired to the action as the scene file wires it.</summary>
+    protected static Click OnClick(GameObject go, UnityEngine.Events.UnityAction<Click> action)
+    {
+        var c = go.AddComponent<Click>();
+        (c.clickEvent = new Click.ClickAction()).AddListener(action);
+        return c;
+    }
+
     protected static AudioClip Clip(string name, float seconds)
     {
         return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);

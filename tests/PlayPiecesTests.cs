@@ -11,12 +11,7 @@ public class PlayPiecesTests : GameTest, IDisposable
     public PlayPiecesTests() { Dispose(); }
     public void Dispose() { ChapterKingdomRushHomeManger.isEditMode = false; ChapterJumpManager.instance = null; }
 
-    static Click Area(GO parent, UnityEngine.Events.UnityAction<Click> action)
-    {
-        var c = Add<Click>("Area", parent);
-        (c.clickEvent = new Click.ClickAction()).AddListener(action);
-        return c;
-    }
+    static Click Area(GO parent, UnityEngine.Events.UnityAction<Click> action) => OnClick(UI("Area", parent), action);
 
     static GO Img(GO parent, float w = 100, float h = 100, float x = 0, float y = 0, string name = "Img")
     {

@@ -316,9 +316,8 @@ public class SmallPiecesTests : GameTest
     static Click Clicker(GameObject root, UnityAction<Click> onClick)
     {
         Make("AudioManager", root).AddComponent<AudioManager>();
-        var c = F(Img(root)).AddComponent<Click>();
+        var c = OnClick(F(Img(root)), onClick);
         c.fsmGameObject = c.gameObject; c.fsmEventName = "CLICKED";
-        c.clickEvent = new Click.ClickAction(); c.clickEvent.AddListener(onClick);
         c.clickClip = Clip("tap", 0.3f);
         return c;
     }
