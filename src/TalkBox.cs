@@ -66,6 +66,7 @@ public class TalkBox : MonoBehaviour
 	{
 		if(fullText == null)
 			DoLocalize();
+		curLength = 0;
 		float dt = 0.1f;
 		// Each letter waits showAllTime / length. For example, 5 s over 50 letters gives 0.1 s.
 		dt = showAllTime / fullText.Length;

@@ -67,10 +67,13 @@ public class ChapterThreeFourTests : GameTest
         Assert.Equal(140, tiny.localPosition.y);
         Assert.Equal(new[] { "BIKE_OK", "NOTEBOOK_DRAGGED_OUT" }, Events(g));
 
-        note.NotebookItemClicked(1);
+        var typed = 0;
+        void Line(int i) { note.NotebookItemClicked(i); var f = talk.typeFinished; talk.typeFinished = () => { typed++; f(); }; }
+        Line(1);
         Assert.Equal("S3", Txt(GameObject.FindGameObjectWithTag("CanvasGUIPixel")));
         Run(1.85f);
         Assert.Equal("Report due today.", Txt(talk.gameObject));
+        Assert.Equal(1, typed);
         Assert.Contains("SubtitleProcessFinished_3", Events(g));
         Assert.NotNull(tree);
         Run(0.4f); // past the layer's right edge plus one layer width
@@ -83,6 +86,13 @@ public class ChapterThreeFourTests : GameTest
         Run(0.2f);
         Assert.Equal("HIT", Events(g).Last());
         Assert.Equal(0, note.passerby.GetComponent<SpeedObject>().speedX);
+
+        Line(0); // a shorter line after a longer one types from its first letter
+        Run(0.15f);
+        Assert.Equal("M", Txt(talk.gameObject));
+        Run(1.6f);
+        Assert.Equal("Meeting at nine.", Txt(talk.gameObject));
+        Assert.Equal(2, typed);
     }
 
     [Fact]
