@@ -3,8 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The chapter 1-3 player. While canControl it runs with the horizontal axis and jumps (Space or
-/// Up arrow) when grounded, through its Rigidbody2D's velocity; it also moves its transform by
-/// velocity * deltaTime and applies gravity itself (simple kinematics).
+/// Up arrow) when grounded, through its Rigidbody2D's velocity; the engine's physics moves the body.
 ///
 /// Places are told apart by the other object's tag or name:
 ///   "Ground"       collision: lands on it (a collision ending on it leaves the ground).
@@ -31,7 +30,6 @@ public class PlayerController : MonoBehaviour
 
     public float moveSpeed = 5f;
     public float jumpSpeed = 8f;
-    public float gravity = 9.81f;
 
     public event Action playerJumped;
     public event Action playerDead;
@@ -81,11 +79,7 @@ public class PlayerController : MonoBehaviour
             v.x = moveSpeed;
         }
 
-        if (!grounded)
-            v.y -= gravity * body.gravityScale * Time.deltaTime;
-
         body.velocity = v;
-        transform.position = transform.position + new Vector3(v.x, v.y, 0) * Time.deltaTime;
     }
 
     static bool Is(GameObject go, string place)

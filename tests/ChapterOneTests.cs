@@ -242,7 +242,7 @@ public class ChapterOneTests : GameTest, System.IDisposable
         Host.SetAxis("Horizontal", 0);
         Assert.Contains("FIRST_MOVE", Events(step));
         Assert.True(student == null);
-        Assert.Equal(20f, m.player.transform.position.x, 2);
+        Assert.Equal(20f, m.player.transform.position.x, 0.1f); // the body moves a fixed step after Update
         Press(KeyCode.Space);
         Run(0.6f);
         Assert.Equal(34f, m.part3.transform.position.x, 4);
@@ -255,6 +255,15 @@ public class ChapterOneTests : GameTest, System.IDisposable
         Run(1.7f);
         Assert.False(pc.isDead);
         Assert.Equal(1f, m.player.GetComponent<SpriteRenderer>().color.a);
+
+        Touch(m.player, "AutoZone", true);
+        Run(1);
+        Assert.Equal(21f, m.player.transform.position.x, 0.1f);
+        Touch(m.player, "EndZone", true);
+        var end = m.player.transform.position;
+        Run(0.5f);
+        Assert.Equal(end, m.player.transform.position);
+        Assert.Contains("SubtitleProcessFinished_7", Events(step));
     }
 
     [Fact]

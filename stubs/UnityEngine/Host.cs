@@ -9,7 +9,7 @@ namespace UnityEngine
     /// <summary>What a test or the example uses to play the engine's part.</summary>
     public static class Host
     {
-        /// <summary>Runs frames: FixedUpdate steps, pending Starts, Update, coroutines, tweens, LateUpdate,
+        /// <summary>Runs frames: FixedUpdate and Rigidbody2D steps, pending Starts, Update, coroutines, tweens, LateUpdate,
         /// then destroys and a requested scene load take effect at the end of each frame.</summary>
         public static void RunFrames(int frames, float frameLength = 1f / 60)
         {
@@ -74,6 +74,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunStarts();
                 ForEachBehaviour("FixedUpdate");
+                Rigidbody2D.MoveBodies(Time.fixedDeltaTime);
             }
             Time.deltaTime = dt;
             Time.unscaledDeltaTime = dt;

@@ -1,7 +1,9 @@
 // Stand-in for the rest of Unity's UnityEngine surface that the game's scripts call: PlayerPrefs (kept in
 // a file under Application.persistentDataPath), Resources (reads the game's Resources folder beside the
 // build output), TextAsset, Sprite, Font, components that only hold values (Camera, Canvas, CanvasGroup,
-// SpriteRenderer, Animator, Rigidbody2D, colliders; no rendering or physics runs), enums and attributes.
+// SpriteRenderer, Animator, colliders; no rendering runs), enums and attributes. Rigidbody2D moves its
+// object by its velocity on each fixed step and does nothing more: no gravity and no colliders (the host
+// sends contacts as OnCollisionEnter2D / OnTriggerEnter2D messages).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,6 +133,14 @@ namespace UnityEngine
         public float gravityScale = 1;
         public bool isKinematic;
         public void AddForce(Vector2 force) { velocity += force; }
+
+        internal static void MoveBodies(float dt)
+        {
+            foreach (var go in World.objects.ToList())
+                if (go.activeInHierarchy)
+                    foreach (var body in go.GetComponents<Rigidbody2D>())
+                        go.transform.position += (Vector3)(body.velocity * dt);
+        }
     }
 
     public class Collider2D : Behaviour
