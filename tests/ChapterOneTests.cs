@@ -242,7 +242,7 @@ public class ChapterOneTests : GameTest, System.IDisposable
         Host.SetAxis("Horizontal", 0);
         Assert.Contains("FIRST_MOVE", Events(step));
         Assert.True(student == null);
-        Assert.Equal(20f, m.player.transform.position.x, 0.1f); // the body moves a fixed step after Update
+        Assert.Equal(19.9f, m.player.transform.position.x, 2); // a fixed step runs before the first Update sets the velocity
         Press(KeyCode.Space);
         Run(0.6f);
         Assert.Equal(34f, m.part3.transform.position.x, 4);
@@ -258,7 +258,7 @@ public class ChapterOneTests : GameTest, System.IDisposable
 
         Touch(m.player, "AutoZone", true);
         Run(1);
-        Assert.Equal(21f, m.player.transform.position.x, 0.1f);
+        Assert.Equal(20.9f, m.player.transform.position.x, 2);
         Touch(m.player, "EndZone", true);
         var end = m.player.transform.position;
         Run(0.5f);
