@@ -7,6 +7,7 @@ public class BikeDragScript : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndD
 	public bool canDrag = true;
 
 	bool success = false;
+	bool reportedOK = false;
 
 	public GameObject rightBike;
 
@@ -63,7 +64,9 @@ public class BikeDragScript : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndD
 			Vector3 scale = rightBike.transform.localScale;
 			scale.x = -1;
 			rightBike.transform.localScale = scale;
-		} else {
+		} else if (!reportedOK) {
+			// Only the release that completes the flip reports it.
+			reportedOK = true;
 			manager.BikeOK();
 		}
 	}

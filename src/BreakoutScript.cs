@@ -301,7 +301,7 @@ public class BreakoutScript : MonoBehaviour {
 			Sequence seq = DOTween.Sequence();
 			seq.Append(ball.GetComponent<Image>().DOFade(0f,1f));
 			seq.AppendCallback(()=>{
-				Destroy(ball);
+				Destroy(ball.gameObject);
 			});
 			seq.Play();
 			seq.SetId("BallFadeSeq");

@@ -146,7 +146,9 @@ public class ChapterKingdomRushHomeManger : ChapterBaseManager {
 	}
 
 	public void EraserClicked(Click click) {
-		InitStudiCopyrightText ();
+		// Once the player has focused the studio line, their edit is kept.
+		if (!everClickedStudioText)
+			InitStudiCopyrightText ();
 		MiscUtil.SendFSMEvent (step, "ERASER_FIRST_CLICK");
 
 		// Picking a tool returns the previously focused one to default. Picking the same tool

@@ -79,13 +79,13 @@ public class CodeContentScript : MonoBehaviour {
     {
         // This is an else-if chain, so at most one key event is handled per frame, and 0 wins over
         // 1.
-        if (Input.GetKeyDown(KeyCode.KeypadEnter)|| Input.GetKeyDown(KeyCode.Alpha0))
+        if (Input.GetKeyDown(KeyCode.Keypad0)|| Input.GetKeyDown(KeyCode.Alpha0))
         {
             btn0.GetComponent<Animator>().SetTrigger("Pressed");
             PlayerKeyPressed(0);
             btnPrompt.SetActive(false);
         }
-        else if (Input.GetKeyUp(KeyCode.KeypadEnter) || Input.GetKeyUp(KeyCode.Alpha0))
+        else if (Input.GetKeyUp(KeyCode.Keypad0) || Input.GetKeyUp(KeyCode.Alpha0))
         {
             btn0.GetComponent<Animator>().SetTrigger("Normal");
         }

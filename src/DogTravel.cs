@@ -69,8 +69,8 @@ public class DogTravel : MonoBehaviour {
             return;
         }
 
-        // Input stays closed until GoodPeeFinished. A bad visit never reopens it, so only the
-        // restart button does.
+        // Input stays closed until GoodPeeFinished, and after the last visit for good. A bad visit
+        // never reopens it, so only the restart button does.
         canClick = false;
         lastPoleScript = poleScript;
         int poleIndex=poleScript.index;
@@ -151,7 +151,7 @@ public class DogTravel : MonoBehaviour {
     /// </summary>
     void GoodPeeFinished(PoleScript poleScript) {
         index++;
-        canClick = true;
+        canClick = index < rightSeq.Length;
 
         if (index>=2) {
             DrawLine();

@@ -161,8 +161,7 @@ public class PaintingShow : MonoBehaviour
 
         eggClickedCount++;
 
-        // ONE_EGG_CLICKED fires on the second click, not the first.
-        if (eggClickedCount == 2)
+        if (eggClickedCount == 1)
         {
             MiscUtil.SendFSMEvent(gameObject, "ONE_EGG_CLICKED");
         }

@@ -89,17 +89,17 @@ public class SmartDragWithAnchorPosi : MonoBehaviour, IDragHandler, IBeginDragHa
 		{
 			success = true;
 		}
-		// success is never cleared. With alwaysCanDrag, every later drop also counts as a success,
-		// and OnBeginDrag no longer records oriPosi.
 		if(success)
 		{
 			//拖放成功，放到指定位置
 			if(destiPosiIfWin)
 				target.GetRectTransform().anchoredPosition = new Vector3(destiPosition.x, destiPosition.y);
 			canDrag = false;
-			// alwaysCanDrag keeps the panel draggable after a successful drop.
+			// alwaysCanDrag keeps the panel draggable after a successful drop, and each later drop
+			// is judged again from where it began.
 			if (alwaysCanDrag) {
 				canDrag = true;
+				success = false;
 			}
 			// The C# callback runs before the PlayMaker event is sent.
 			if(successed!=null)

@@ -273,7 +273,7 @@ public class Step : MonoBehaviour
             float delay = customizedHideSubtitleOnReadFinish[currentSubtitleIndex];
 
             // 0的话立即hide
-            if (autoHideSubtitleOnReadfinish || delay == 0)
+            if (delay == 0 || (autoHideSubtitleOnReadfinish && delay < 0))
                 subtitle.SetActive(false);
             else if (delay > 0)
             {
@@ -316,7 +316,7 @@ public class Step : MonoBehaviour
     public void PlaySubtitleAtIndex(int index)
     {
         // 没读完强制跳出
-        if(currentSubtitleIndex+1 == index)
+        if(currentSubtitleIndex >= 0 && currentSubtitleIndex+1 == index)
         {
             FinishedSubtitleScript();
         }

@@ -79,8 +79,10 @@ public class StoneJumpScript : MonoBehaviour
 
 	public void BeginStonePart ()
 	{
-		// Recorded at each stone start. Restart puts the bike back here.
-		playerOriPosi = bike.transform.localPosition;
+		// Recorded at each stone start that finds the bike on the ground. Restart puts the bike back
+		// here.
+		if (!inJump)
+			playerOriPosi = bike.transform.localPosition;
 		int index = currentIndex;
 
 		GameObject go = stones [index];

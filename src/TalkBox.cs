@@ -67,9 +67,13 @@ public class TalkBox : MonoBehaviour
 		if(fullText == null)
 			DoLocalize();
 		curLength = 0;
+		inverse = false;
+		// An empty line is typed as one empty step, so the finish still fires.
+		if (fullText.Length == 0)
+			curLength = -1;
 		float dt = 0.1f;
 		// Each letter waits showAllTime / length. For example, 5 s over 50 letters gives 0.1 s.
-		dt = showAllTime / fullText.Length;
+		dt = showAllTime / Mathf.Max(1, fullText.Length);
 		StartCoroutine(MiscUtil.DelaySeconds(dt, TypeOne));
 	}
 

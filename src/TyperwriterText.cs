@@ -41,6 +41,10 @@ internal class TyperwriterText : LocalizeText
         {
             curLength = curText.Length;
         }
+        // With nothing left to type, the last letter (or the empty line) is typed again, so the
+        // finish still fires.
+        if (curLength == fullText.Length)
+            curLength--;
 		dt = 0.1f;
 		// The remaining part takes showAllTime in total. For example, 2 s for 20 letters left
 		// gives 0.1 s per letter.

@@ -364,7 +364,7 @@ public class ChapterThreeFourTests : GameTest
         Assert.Equal(new[] { -760f, -760, 760, 760, 760 }, fsm.Select(f => f.GetFsmVector3("rt").Value.z));
         foreach (var e in eggs) { Assert.False(bell.activeSelf); e.ReportHit(); }
         Assert.True(bell.activeSelf);
-        Assert.Equal(new[] { 0, 1, 1, 1, 2 }, eggs.Select(e => { e.Clicked(); return Events(p).Count; }).ToList());
+        Assert.Equal(new[] { 1, 1, 1, 1, 2 }, eggs.Select(e => { e.Clicked(); return Events(p).Count; }).ToList());
         Assert.Equal(new[] { "ONE_EGG_CLICKED", "BLOT_CLEAR" }, Events(p));
         Run(0.6f);
         Assert.All(eggs, e => Assert.Equal(0, e.GetComponent<CanvasGroup>().alpha));

@@ -201,6 +201,13 @@ public class PlayPiecesTests : GameTest, IDisposable
         Assert.DoesNotContain("ACT", Events(m.pencil).Concat(Events(m.magic)));
         m.studioText.text = "Big Studio!";
         Assert.Equal("(c) Big Studio. All rights reserved.", m.studioText.text);
+        // Once edited, the line is kept when the eraser is picked.
+        Tap(tools[3]);
+        m.studioText.ActivateInputField();
+        Run(0.1f);
+        m.studioText.text = "(c) Big Studio.";
+        Tap(tools[0]);
+        Assert.Equal("(c) Big Studio.", m.studioText.text);
     }
 
     [Fact]
@@ -354,6 +361,12 @@ public class PlayPiecesTests : GameTest, IDisposable
         Assert.Equal((400f, false), (b.shadowLayer.transform.localPosition.x, b.alreadyDragedToEnd));
         Run(1.1f);
         Assert.Equal((800f, true, 160, 0), (b.shadowLayer.transform.localPosition.x, b.alreadyDragedToEnd, b.leftCornerText.fontSize, b.rightCornerText.fontSize));
+        // A clone that reaches the paddle fades out and leaves the scene.
+        var clone = UnityEngine.Object.Instantiate(b.ballPrefab, b.ballLayer.transform);
+        clone.GetComponent<BreakoutBall>().isCloned = true;
+        b.BallReachedRightFrame(clone.GetComponent<BreakoutBall>());
+        Run(1.1f);
+        Assert.True(clone == null);
     }
 
     [Fact]

@@ -99,6 +99,12 @@ public class SmallPiecesTests : GameTest
         Run(0.6f); Click(j.jumpBtn);
         Run(1);
         Assert.Single(Events(j.bike), "CRASHED");
+        // Stone 1 starts while the bike is in the air; the crash on it restarts on the ground.
+        Run(0.9f); Click(j.jumpBtn);
+        Run(3);
+        Assert.Equal(2, Events(j.bike).Count(e => e == "CRASHED"));
+        Click(j.restartBtn);
+        Assert.Equal(Vector3.zero, Pos(j.bike));
     }
 
     static DogTravel DogScene(out GameObject[] poles)
@@ -149,6 +155,8 @@ public class SmallPiecesTests : GameTest
         Assert.All(d.hexaLines, l => Assert.Equal(new Vector2(748, 94), l.GetComponent<RectTransform>().sizeDelta));
         Assert.Equal(Vector3.zero, Pos(d.dog));
         Assert.Equal(new[] { "FIRST_CLICK", "DRAW_FINISHED", "PEE_TEXT_FINISHED" }, Events(d).Where(e => !e.StartsWith("Subtitle")));
+        Visit(poles[0]);
+        Assert.Equal(Vector3.zero, Pos(d.dog));
     }
 
     [Fact]
@@ -293,7 +301,8 @@ public class SmallPiecesTests : GameTest
         var piece = B("Piece", panel); var handle = B("Handle", panel);
         var card = B("Card", panel).GetComponent<RectTransform>();
         Drop<SmartDrag>(piece, panel, 100, 200, 150);
-        Drop<SmartDragWithAnchorPosi>(handle, panel, -200, -100, -150).target = card.gameObject;
+        var anchored = Drop<SmartDragWithAnchorPosi>(handle, panel, -200, -100, -150);
+        anchored.target = card.gameObject; anchored.alwaysCanDrag = true;
         Start(root);
 
         Drag(pack, Vector2.zero, new Vector2(0, 99));
@@ -311,6 +320,9 @@ public class SmallPiecesTests : GameTest
         Drag(handle, Vector2.zero, new Vector2(-120, -160));
         Assert.Equal(new Vector2(-150, -150), card.anchoredPosition);
         Assert.Equal(new[] { "SmartDrag", "SmartDragWithAnchorPosi" }, Events(panel));
+        // Still draggable, but a later miss is a miss: back where it began, no second success.
+        Drag(handle, Vector2.zero, new Vector2(100, 0));
+        Assert.Equal((new Vector2(-150, -150), 2), (card.anchoredPosition, Events(panel).Count));
     }
 
     static Click Clicker(GameObject root, UnityAction<Click> onClick)

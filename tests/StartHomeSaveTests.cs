@@ -247,6 +247,20 @@ public class StartHomeSaveTests : GameTest, IDisposable
         Assert.Equal("", boxText.text);
         Assert.Equal(2, Events(box).Count);
         Assert.Equal("Save {0}", typer.GetComponent<Text>().text);
+        // Typed again after the erase, and on empty lines, each show still finishes.
+        box.TypewriterShow();
+        Run(1.2f);
+        Assert.Equal(("Empty", 3), (boxText.text, Events(box).Count));
+        var empty = UI("Empty", root).AddComponent<TalkBox>();
+        Add<Text>("Text", empty.gameObject);
+        int typed = 0;
+        empty.typeFinished = () => typed++;
+        empty.TypewriterShow();
+        typer.GetType().GetField("typeFinished").SetValue(typer, (Action)(() => typed++));
+        typer.stringID = "";
+        typer.SendMessage("TypewriterShow");
+        Run(5.1f);
+        Assert.Equal(2, typed);
     }
 
     // TyperwriterText is internal to the game assembly.
